@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using StateGine;
 
 public static class MyExtension {
     /// <summary>
@@ -48,8 +47,8 @@ public static class MyExtension {
     public static string FormatNum(decimal coin, int fixNum) {
         var formatNum = string.Empty;
         var fix = "f" + fixNum.ToString();
-        if (coin >= 100000000000000000000000000m) {
-            formatNum = (coin / 100000000000000000000000000m).ToString(fix) + "ae";
+        if (coin >= 1000000000000000000000000000m) {
+            formatNum = (coin / 1000000000000000000000000000m).ToString(fix) + "ae";
             return formatNum;
         }
         if (coin >= 1000000000000000000000000m) {
