@@ -32,5 +32,6 @@ public class ShowGameData : MonoBehaviour {
 	void CheckData(GameManager.DataType _dt){
 		if (_dt != Type)
 			return;
+		ShowText.text = (_dt == GameManager.DataType.Coin ? GameManager.instance.Coin : GameManager.instance.HighScore).ToString ();
 	}
 }

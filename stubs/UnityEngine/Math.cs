@@ -189,6 +189,7 @@ namespace UnityEngine
 		public static float Min (float a, float b) { return Math.Min (a, b); }
 		public static float Max (float a, float b) { return Math.Max (a, b); }
 		public static float Clamp (float v, float min, float max) { return v < min ? min : v > max ? max : v; }
+		public static int RoundToInt (float f) { return (int)Math.Round (f); }
 		public static float Clamp01 (float v) { return Clamp (v, 0, 1); }
 		public static float Lerp (float a, float b, float t) { return a + (b - a) * Clamp01 (t); }
 	}

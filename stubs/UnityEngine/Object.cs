@@ -87,6 +87,7 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return _transform; } }
+		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return _active; } }
 		public bool activeInHierarchy {
 			get { return _active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }

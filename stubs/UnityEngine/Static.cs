@@ -1,5 +1,5 @@
 // Stand-in for Unity's static services: Time, Debug, PlayerPrefs (kept in a file), Random, Input,
-// Screen, Application, LayerMask, WWW (a real HTTP request) and AndroidJavaClass (refused off Android).
+// Screen, SystemInfo, Application, LayerMask, WWW (a real HTTP request) and AndroidJavaClass (refused off Android).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -102,6 +102,11 @@ namespace UnityEngine
 	{
 		internal static HashSet<KeyCode> held = new HashSet<KeyCode> ();
 		public static bool GetKey (KeyCode key) { return held.Contains (key); }
+	}
+
+	public static class SystemInfo
+	{
+		public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
 	}
 
 	public static class Screen

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// The settings asset that DataManager loads from Resources.
+/// </summary>
+public class GameSettings : ScriptableObject {
+}
