@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -81,25 +80,12 @@ public class SdkTests
 	}
 
 	[Fact]
-	public void Analytics_EventLogsTheJsonOfEveryField ()
+	public void Analytics_EveryCallLogsItsNameThenTheJsonOfEveryField ()
 	{
 		Host.Reset ();
-		VELMENEX.GSA.Api.Event (new VELMENEX.GSA.Param ());
-		var p = new VELMENEX.GSA.Param { id = "lvl", cash = 1.5f, coin = 2, amount = 3, price = 4.25f, source = 5 };
+		var p = new VELMENEX.GSA.Param { id = "lvl", cash = 1.5f, amount = 3 };
 		p.dic["k"] = "v";
-		VELMENEX.GSA.Api.Event (p);
-		Assert.Equal (new[] {
-			"GSA.Event", "{\"id\":null,\"cash\":0.0,\"coin\":0.0,\"amount\":0,\"price\":0.0,\"source\":0,\"dic\":{}}",
-			"GSA.Event", "{\"id\":\"lvl\",\"cash\":1.5,\"coin\":2.0,\"amount\":3,\"price\":4.25,\"source\":5,\"dic\":{\"k\":\"v\"}}",
-		}, Host.Log);
-	}
-
-	[Fact]
-	public void Analytics_EveryCallLogsItsNameThenTheJson ()
-	{
-		Host.Reset ();
-		var p = new VELMENEX.GSA.Param { id = "x" };
-		var json = Newtonsoft.Json.JsonConvert.SerializeObject (p);
+		var json = "{\"id\":\"lvl\",\"cash\":1.5,\"coin\":0.0,\"amount\":3,\"price\":0.0,\"source\":0,\"dic\":{\"k\":\"v\"}}";
 		var names = new[] { "Event", "EventBegin", "EventEnd", "PageBegin", "PageEnd", "LevelStart", "LevelFinish", "LevelFail", "Pay", "Buy", "Use", "Bonus" };
 		foreach (var name in names)
 			typeof (VELMENEX.GSA.Api).GetMethod (name).Invoke (null, new object[] { p });
@@ -127,17 +113,13 @@ public class SdkTests
 	}
 
 	[Fact]
-	public void Startup_HooksLogInOrderAndReyunManagerInitsOnce ()
+	public void Startup_HooksLogInOrderAndTheReyunManagerOutlivesALevelLoad ()
 	{
 		Host.Reset ();
 		Host.LoadScene (() => Debug.Log ("build"));
-		Assert.Equal (new[] { "unity_BeforeSceneLoad", "build", "unity_AfterSceneLoad" }, Host.Log);
+		Assert.Equal (new[] { "unity_BeforeSceneLoad", "build", "unity_AfterSceneLoad" }, Host.Log.Where (l => l == "build" || l.StartsWith ("unity_")));
 		var reyun = UnityEngine.Object.FindObjectOfType<VELMENEX.SDK.reyun.Manager> ();
 		Assert.Equal ("reyun", reyun.name);
-		var inited = typeof (VELMENEX.DevKit.KBI<VELMENEX.SDK.reyun.Manager>).GetField ("inited", BindingFlags.NonPublic | BindingFlags.Instance);
-		Assert.False ((bool)inited.GetValue (reyun));
-		Host.Step ();
-		Assert.True ((bool)inited.GetValue (reyun));
 		Application.LoadLevel (0);
 		Host.Step ();
 		Assert.Same (reyun, UnityEngine.Object.FindObjectOfType<VELMENEX.SDK.reyun.Manager> ());

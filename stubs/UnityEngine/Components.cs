@@ -22,7 +22,6 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		public bool isTrigger;
-		public Vector2 offset;
 
 		public Rigidbody2D attachedRigidbody {
 			get {
@@ -47,7 +46,7 @@ namespace UnityEngine
 		{
 			float x = size.x / 2, y = size.y / 2;
 			return new[] { new Vector2 (-x, -y), new Vector2 (x, -y), new Vector2 (x, y), new Vector2 (-x, y) }
-				.Select (p => (Vector2)transform.TransformPoint (p + offset)).ToArray ();
+				.Select (p => (Vector2)transform.TransformPoint (p)).ToArray ();
 		}
 	}
 
@@ -174,7 +173,6 @@ namespace UnityEngine.UI
 	{
 		public Color color = Color.white;
 		public Material material;
-		public bool raycastTarget = true;
 	}
 
 	public class Image : Graphic
@@ -225,6 +223,5 @@ namespace UnityEngine.Assertions
 	/// <summary>Unity's assertions; the program only imports their namespace.</summary>
 	public static class Assert
 	{
-		public static void IsTrue (bool condition) { if (!condition) throw new Exception ("Assertion failed"); }
 	}
 }

@@ -171,7 +171,6 @@ namespace UnityEngine
 		public Color (float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public Color (float r, float g, float b) : this (r, g, b, 1) { }
 		public static Color white { get { return new Color (1, 1, 1, 1); } }
-		public static Color black { get { return new Color (0, 0, 0, 1); } }
 		public static bool operator == (Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
 		public static bool operator != (Color x, Color y) { return !(x == y); }
 		public override bool Equals (object o) { return o is Color && this == (Color)o; }
@@ -187,10 +186,8 @@ namespace UnityEngine
 		public static float Cos (float f) { return (float)Math.Cos (f); }
 		public static float Abs (float f) { return Math.Abs (f); }
 		public static float Min (float a, float b) { return Math.Min (a, b); }
-		public static float Max (float a, float b) { return Math.Max (a, b); }
 		public static float Clamp (float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		public static int RoundToInt (float f) { return (int)Math.Round (f); }
 		public static float Clamp01 (float v) { return Clamp (v, 0, 1); }
-		public static float Lerp (float a, float b, float t) { return a + (b - a) * Clamp01 (t); }
 	}
 }

@@ -16,8 +16,6 @@ namespace UnityEngine
 		[NonSerialized] static int counter;
 		[NonSerialized] internal readonly int id = ++counter;
 
-		public int GetInstanceID () { return id; }
-
 		public virtual string name { get { return _name; } set { _name = value; } }
 
 		/// <summary>Like Unity, a destroyed object compares equal to null.</summary>
@@ -162,7 +160,6 @@ namespace UnityEngine
 				World.Sync (gameObject);
 			}
 		}
-		public bool isActiveAndEnabled { get { return enabledState; } }
 	}
 
 	/// <summary>
@@ -180,22 +177,15 @@ namespace UnityEngine
 			return StartCoroutine ((IEnumerator)World.FindMethod (GetType (), methodName, 0).Invoke (this, null));
 		}
 
-		public void StopAllCoroutines () { World.StopCoroutines (this, null); }
-		public void StopCoroutine (string methodName) { World.StopCoroutines (this, methodName); }
-
 		public void Invoke (string methodName, float time) { World.Invoke (this, methodName, time, -1); }
 		public void InvokeRepeating (string methodName, float time, float repeatRate) { World.Invoke (this, methodName, time, repeatRate); }
 		public void CancelInvoke () { World.CancelInvoke (this, null); }
 		public void CancelInvoke (string methodName) { World.CancelInvoke (this, methodName); }
-		public bool IsInvoking (string methodName) { return World.IsInvoking (this, methodName); }
-
-		public static void print (object message) { Debug.Log (message); }
 	}
 
 	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
-		internal string method;
 		internal Stack<IEnumerator> stack = new Stack<IEnumerator> ();
 		internal Func<bool> waiting;
 		internal bool done;

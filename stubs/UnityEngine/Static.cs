@@ -17,8 +17,6 @@ namespace UnityEngine
 		public static float deltaTime { get { return World.deltaTime; } }
 		public static float unscaledTime { get { return World.unscaledTime; } }
 		public static float unscaledDeltaTime { get { return World.unscaledDeltaTime; } }
-		public static float fixedDeltaTime { get { return World.fixedDeltaTime; } }
-		public static int frameCount { get { return World.frameCount; } }
 		public static float timeScale { get { return World.timeScale; } set { World.timeScale = value; } }
 	}
 
@@ -65,18 +63,10 @@ namespace UnityEngine
 		}
 
 		public static int GetInt (string key, int defaultValue = 0) { return Get (key, defaultValue); }
-		public static float GetFloat (string key, float defaultValue = 0) { return Get (key, defaultValue); }
 		public static string GetString (string key, string defaultValue = "") { return Get (key, defaultValue); }
 		public static void SetInt (string key, int value) { Set (key, value); }
-		public static void SetFloat (string key, float value) { Set (key, value); }
 		public static void SetString (string key, string value) { Set (key, value); }
 		public static bool HasKey (string key) { return values.ContainsKey (key); }
-
-		public static void DeleteKey (string key)
-		{
-			values.Remove (key);
-			Save ();
-		}
 
 		public static void Save ()
 		{
@@ -89,7 +79,6 @@ namespace UnityEngine
 	{
 		internal static System.Random rng = new System.Random ();
 		public static void InitState (int seed) { rng = new System.Random (seed); }
-		public static float value { get { return (float)rng.NextDouble (); } }
 
 		/// <summary>An int from min up to but not including max.</summary>
 		public static int Range (int min, int max) { return max <= min ? min : rng.Next (min, max); }
@@ -139,8 +128,6 @@ namespace UnityEngine
 			int i = names.IndexOf (layerName);
 			return i == 0 ? 0 : i + 7;
 		}
-
-		public static string LayerToName (int layer) { return layer == 0 ? names[0] : layer - 7 < names.Count ? names[layer - 7] : ""; }
 	}
 
 	/// <summary>A real HTTP request, GET, or POST when there is data; the standard http_proxy setting applies.</summary>
@@ -155,7 +142,6 @@ namespace UnityEngine
 
 		public WWW (string url, byte[] postData)
 		{
-			this.url = url;
 			var request = new HttpRequestMessage (postData == null ? HttpMethod.Get : HttpMethod.Post, url);
 			if (postData != null) {
 				request.Content = new ByteArrayContent (postData);
@@ -176,7 +162,6 @@ namespace UnityEngine
 			});
 		}
 
-		public string url { get; private set; }
 		public bool isDone { get { return done; } }
 		public string text { get { return done ? _text : ""; } }
 		public string error { get { return done ? _error : null; } }

@@ -104,7 +104,6 @@ namespace UnityEngine
 		}
 
 		public void SetAsLastSibling () { SetSiblingIndex (int.MaxValue); }
-		public void SetAsFirstSibling () { SetSiblingIndex (0); }
 
 		internal RectTransform ReplaceWithRect ()
 		{

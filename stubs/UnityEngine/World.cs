@@ -75,7 +75,7 @@ namespace UnityEngine
 					Send (m, "OnDisable");
 			}
 			if (m != null && !b.gameObject.activeInHierarchy)
-				StopCoroutines (m, null);
+				StopCoroutines (m);
 		}
 
 		internal static MethodInfo FindMethod (Type type, string name, int args)
@@ -107,7 +107,7 @@ namespace UnityEngine
 
 		internal static Coroutine StartCoroutine (MonoBehaviour owner, IEnumerator routine)
 		{
-			var co = new Coroutine { owner = owner, method = routine.GetType ().Name };
+			var co = new Coroutine { owner = owner };
 			if (!owner.gameObject.activeInHierarchy) {
 				Debug.LogError ("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				co.done = true;
@@ -159,9 +159,9 @@ namespace UnityEngine
 			coroutines.Remove (co);
 		}
 
-		internal static void StopCoroutines (MonoBehaviour owner, string method)
+		internal static void StopCoroutines (MonoBehaviour owner)
 		{
-			foreach (var co in coroutines.Where (c => c.owner == (object)owner && (method == null || c.method.Contains ("<" + method + ">"))).ToList ()) {
+			foreach (var co in coroutines.Where (c => c.owner == (object)owner).ToList ()) {
 				co.done = true;
 				coroutines.Remove (co);
 			}
@@ -188,11 +188,6 @@ namespace UnityEngine
 		internal static void CancelInvoke (MonoBehaviour m, string method)
 		{
 			invokes.RemoveAll (i => i.owner == (object)m && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking (MonoBehaviour m, string method)
-		{
-			return invokes.Any (i => i.owner == (object)m && i.method == method);
 		}
 
 		/// <summary>Invokes go on while their object is inactive, as in Unity, and end with it.</summary>
@@ -275,7 +270,7 @@ namespace UnityEngine
 			foreach (var c in comps) {
 				c.destroyed = true;
 				if (c is MonoBehaviour) {
-					StopCoroutines ((MonoBehaviour)c, null);
+					StopCoroutines ((MonoBehaviour)c);
 					CancelInvoke ((MonoBehaviour)c, null);
 				}
 			}
