@@ -39,7 +39,6 @@ namespace UnityEngine
 		public static Vector3 Cross (Vector3 a, Vector3 b) { return new Vector3 (a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
 		public static Vector3 Scale (Vector3 a, Vector3 b) { return new Vector3 (a.x * b.x, a.y * b.y, a.z * b.z); }
 		public static float SqrMagnitude (Vector3 v) { return Dot (v, v); }
-		public static float Distance (Vector3 a, Vector3 b) { return (a - b).magnitude; }
 
 		/// <summary>Unsigned angle in degrees, 0 when either vector is zero.</summary>
 		public static float Angle (Vector3 from, Vector3 to)

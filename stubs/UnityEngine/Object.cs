@@ -143,7 +143,6 @@ namespace UnityEngine
 		public override string name { get { return _gameObject.name; } set { _gameObject.name = value; } }
 		public string tag { get { return _gameObject.tag; } }
 		public T GetComponent<T> () { return _gameObject.GetComponent<T> (); }
-		public Component GetComponent (Type type) { return _gameObject.GetComponent (type); }
 		public T[] GetComponentsInChildren<T> (bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T> (includeInactive); }
 	}
 

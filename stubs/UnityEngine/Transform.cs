@@ -34,8 +34,6 @@ namespace UnityEngine
 			get { return _parent == null ? _localScale : Vector3.Scale (_parent.lossyScale, _localScale); }
 		}
 
-		public Vector3 up { get { return rotation * Vector3.up; } }
-
 		public Vector3 TransformPoint (Vector3 p)
 		{
 			Vector3 q = _localPosition + _localRotation * Vector3.Scale (_localScale, p);
