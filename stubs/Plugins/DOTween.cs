@@ -61,8 +61,13 @@ namespace DG.Tweening
 
 		public static Tweener To (DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
 		{
+			return To (null, getter, setter, endValue, duration);
+		}
+
+		internal static Tweener To (object target, DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
+		{
 			float from = 0;
-			return Add (null, duration, () => from = getter (), p => setter (from + (endValue - from) * p));
+			return Add (target, duration, () => from = getter (), p => setter (from + (endValue - from) * p));
 		}
 
 		/// <summary>Starts a tween; its start value is read when it begins, after its delay.</summary>
@@ -134,38 +139,32 @@ namespace DG.Tweening
 
 		public static Tweener DOScaleX (this Transform target, float endValue, float duration)
 		{
-			float from = 0;
-			return DOTween.Add (target, duration, () => from = target.localScale.x, p => { var v = target.localScale; v.x = L (from, endValue, p); target.localScale = v; });
+			return DOTween.To (target, () => target.localScale.x, x => target.localScale = new Vector3 (x, target.localScale.y, target.localScale.z), endValue, duration);
 		}
 
 		public static Tweener DOLocalMoveX (this Transform target, float endValue, float duration)
 		{
-			float from = 0;
-			return DOTween.Add (target, duration, () => from = target.localPosition.x, p => { var v = target.localPosition; v.x = L (from, endValue, p); target.localPosition = v; });
+			return DOTween.To (target, () => target.localPosition.x, x => target.localPosition = new Vector3 (x, target.localPosition.y, target.localPosition.z), endValue, duration);
 		}
 
 		public static Tweener DOLocalMoveY (this Transform target, float endValue, float duration)
 		{
-			float from = 0;
-			return DOTween.Add (target, duration, () => from = target.localPosition.y, p => { var v = target.localPosition; v.y = L (from, endValue, p); target.localPosition = v; });
+			return DOTween.To (target, () => target.localPosition.y, y => target.localPosition = new Vector3 (target.localPosition.x, y, target.localPosition.z), endValue, duration);
 		}
 
 		public static Tweener DOMoveY (this Transform target, float endValue, float duration)
 		{
-			float from = 0;
-			return DOTween.Add (target, duration, () => from = target.position.y, p => { var v = target.position; v.y = L (from, endValue, p); target.position = v; });
+			return DOTween.To (target, () => target.position.y, y => target.position = new Vector3 (target.position.x, y, target.position.z), endValue, duration);
 		}
 
 		public static Tweener DOFade (this CanvasGroup target, float endValue, float duration)
 		{
-			float from = 0;
-			return DOTween.Add (target, duration, () => from = target.alpha, p => target.alpha = L (from, endValue, p));
+			return DOTween.To (target, () => target.alpha, a => target.alpha = a, endValue, duration);
 		}
 
 		public static Tweener DOFade (this Text target, float endValue, float duration)
 		{
-			float from = 0;
-			return DOTween.Add (target, duration, () => from = target.color.a, p => { var c = target.color; c.a = L (from, endValue, p); target.color = c; });
+			return DOTween.To (target, () => target.color.a, a => target.color = new Color (target.color.r, target.color.g, target.color.b, a), endValue, duration);
 		}
 
 		public static Tweener DOColor (this SpriteRenderer target, Color endValue, float duration)
@@ -176,8 +175,7 @@ namespace DG.Tweening
 
 		public static Tweener DOValue (this Slider target, float endValue, float duration)
 		{
-			float from = 0;
-			return DOTween.Add (target, duration, () => from = target.value, p => target.value = L (from, endValue, p));
+			return DOTween.To (target, () => target.value, v => target.value = v, endValue, duration);
 		}
 
 		/// <summary>Kills the tweens on this target, without their OnComplete; returns how many.</summary>
