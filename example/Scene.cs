@@ -310,8 +310,6 @@ namespace Example
 			road.startPoint = Point (go.transform, "Start", start);
 			road.endPoint = Point (go.transform, "End", end);
 			Pose mid = revive ?? path[path.Count / 2];
-			if (reversed && revive == null)
-				mid.heading += 180;
 			road.revivePoint = Point (go.transform, "Revive", mid);
 			Strip (go.transform, "CreatePoint", Along (start, 0.15f));
 			Strip (go.transform, "CreatePoint", Along (end, -0.15f));
