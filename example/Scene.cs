@@ -116,6 +116,7 @@ namespace Example
 				car.unlockMaterial = locked;
 				car.root = shop.gameObject;
 				car.use = Button (entry.transform, "Use" + i, car.Use).GetComponent<Button> ();
+				car.use.gameObject.SetActive (false);
 				car.buy = Button (entry.transform, "Buy" + i, car.Buy).GetComponent<Button> ();
 				car.price = Label (entry.transform, "Price", "100").gameObject;
 			}

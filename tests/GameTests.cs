@@ -198,6 +198,8 @@ public class ScreenTests
 		Assert.Null (entries[0].skin.material);
 		Assert.Same (entries[1].unlockMaterial, entries[1].skin.material);
 		Assert.Same (entries[0].transform, shop.usingMark.transform.parent);
+		Assert.False (entries[3].use.gameObject.activeSelf);
+		Assert.NotEqual ("tapped Use3", Scene.Tap ("Use3"));
 
 		for (int i = 0; i < 20 && GameManager.instance.Coin == 0; i++)
 			Game.Tap ("Ad");
