@@ -128,7 +128,7 @@ public static class TJAds
 		get
 		{
 			if (Application.platform == RuntimePlatform.Android) {
-				var cls = new AndroidJavaClass("tj.ADS.ExApi");
+				using var cls = new AndroidJavaClass("tj.ADS.ExApi");
 				var list = cls.CallStatic<string>("ADTags");
 				Debug.Log("ADTags = " + list);
 				return JsonConvert.DeserializeObject<List<Tag>>(list);

@@ -24,7 +24,7 @@ public class TJReYunAPI : MonoBehaviour
     private static IEnumerator Request(string api, string data)
     {
         Debug.Log(api + " = " + data);
-        WWW www = new WWW(Url + api, Encoding.UTF8.GetBytes(data));
+        using WWW www = new WWW(Url + api, Encoding.UTF8.GetBytes(data));
         yield return www;
         if (string.IsNullOrEmpty(www.error))
         {
@@ -103,13 +103,13 @@ public class TJReYunAPI : MonoBehaviour
         param["appid"] = appid;
         param["context"] = context;
         param["who"] = who;
-        context["currencyAmount"] = string.Empty;
-        context["currencytype"] = string.Empty;
-        context["iapamount"] = string.Empty;
-        context["iapname"] = string.Empty;
-        context["paymenttype"] = string.Empty;
-        context["transactionid"] = string.Empty;
-        context["virtualcoinamount"] = string.Empty;
+        context["currencyAmount"] = currencyAmount;
+        context["currencytype"] = currencytype;
+        context["iapamount"] = iapamount;
+        context["iapname"] = iapname;
+        context["paymenttype"] = paymenttype;
+        context["transactionid"] = transactionid;
+        context["virtualcoinamount"] = virtualcoinamount;
         Send("payment", param);
     }
     public static void Economy(string appid, string deviceid, string channelid, string who,

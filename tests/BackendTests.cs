@@ -52,6 +52,12 @@ public class BackendTests
 		Assert.Equal (UnityEngine.SystemInfo.deviceUniqueIdentifier, (string)o["context"]["deviceid"]);
 		Assert.Equal ("test", (string)o["context"]["channelid"]);
 		Assert.Contains ("startup = " + json, Host.Log);
+
+		TJReYunAPI.Payment ("YOUR_APP_ID", "d", "test", "w", "6", "CNY", "1", "coins", "alipay", "t1", "600");
+		Assert.True (Host.RunUntil (() => Server.Received.Skip (seen).Any (r => r.Api == "payment"), 11));
+		var pay = JObject.Parse (Server.Received.Skip (seen).Single (r => r.Api == "payment").Json)["context"];
+		Assert.Equal (new[] { "6", "CNY", "1", "coins", "alipay", "t1", "600" },
+			new[] { "currencyAmount", "currencytype", "iapamount", "iapname", "paymenttype", "transactionid", "virtualcoinamount" }.Select (k => (string)pay[k]));
 	}
 
 	[Fact]

@@ -64,7 +64,7 @@ public class SdkTests
 	}
 
 	[Fact]
-	public void App_OffAndroidPlaceholdersToastAndUrls_AndroidOnlyCallsThrow ()
+	public void App_OffAndroidPlaceholdersToastUrlsAndQuit_TelephonyThrows ()
 	{
 		Host.Reset ();
 		Assert.Equal ("test", TJApp.channel);
@@ -74,8 +74,8 @@ public class SdkTests
 		TJApp.ShowToast ("hi");
 		VELMENEX.APP.Api.UserAgreement ();
 		VELMENEX.APP.Api.PrivacyPolicy ();
-		Assert.Equal (new[] { "ShowToast = hi", "Application.OpenURL: www.baidu.com", "Application.OpenURL: www.baidu.com" }, Host.Log);
-		Assert.ThrowsAny<Exception> (() => TJApp.Quit ());
+		TJApp.Quit ();
+		Assert.Equal (new[] { "ShowToast = hi", "Application.OpenURL: www.baidu.com", "Application.OpenURL: www.baidu.com", "Application.Quit" }, Host.Log);
 		Assert.ThrowsAny<Exception> (() => new TelephonyManager ());
 	}
 

@@ -111,6 +111,8 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static string version { get { return "1.0"; } }
 		public static void OpenURL (string url) { Debug.Log ("Application.OpenURL: " + url); }
+		/// <summary>Logged: the host's player loop ends with its input, not here.</summary>
+		public static void Quit () { Debug.Log ("Application.Quit"); }
 
 		/// <summary>Reloads the host's scene of that index at the end of the frame.</summary>
 		public static void LoadLevel (int index) { SceneManagement.SceneManager.LoadScene (index); }

@@ -42,7 +42,7 @@ namespace VELMENEX.ADS
 			if (Application.platform != RuntimePlatform.Android) {
 				return;
 			}
-			AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.ADS.ExApi");
+			using AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.ADS.ExApi");
 			androidJavaClass.CallStatic ("ShowBanner", new object[] {
 				Param2Json (param)
 			});
@@ -54,7 +54,7 @@ namespace VELMENEX.ADS
 			if (Application.platform != RuntimePlatform.Android) {
 				return;
 			}
-			AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.ADS.ExApi");
+			using AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.ADS.ExApi");
 			androidJavaClass.CallStatic ("RemoveBanner", new object[] {
 				Param2Json (param)
 			});
@@ -66,7 +66,7 @@ namespace VELMENEX.ADS
 			if (Application.platform != RuntimePlatform.Android) {
 				return UnityEngine.Random.Range (0, 2) > 0;
 			}
-			var cls = new AndroidJavaClass ("tj.ADS.ExApi");
+			using var cls = new AndroidJavaClass ("tj.ADS.ExApi");
 			return cls.CallStatic<bool> ("NormalReady", new object[] {
 				Param2Json (param)
 			});
@@ -80,7 +80,7 @@ namespace VELMENEX.ADS
 				param.cbi.Run (EventType.Close);
 				return;
 			}
-			AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.ADS.ExApi");
+			using AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.ADS.ExApi");
 			androidJavaClass.CallStatic ("ShowNormal", new object[] {
 				Param2Json (param)
 			});
@@ -92,7 +92,7 @@ namespace VELMENEX.ADS
 			if (Application.platform != RuntimePlatform.Android) {
 				return UnityEngine.Random.Range (0, 2) > 0;
 			}
-			var cls = new AndroidJavaClass ("tj.ADS.ExApi");
+			using var cls = new AndroidJavaClass ("tj.ADS.ExApi");
 			return cls.CallStatic<bool> ("RewardReady", new object[] {
 				Param2Json (param)
 			});
@@ -108,7 +108,7 @@ namespace VELMENEX.ADS
 				param.cbi.Run (EventType.Close);
 				return;
 			}
-			AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.ADS.ExApi");
+			using AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.ADS.ExApi");
 			androidJavaClass.CallStatic ("ShowReward", new object[] {
 				Param2Json (param)
 			});
@@ -119,7 +119,7 @@ namespace VELMENEX.ADS
 			get
 			{
 				if (Application.platform == RuntimePlatform.Android) {
-					var cls = new AndroidJavaClass ("tj.ADS.ExApi");
+					using var cls = new AndroidJavaClass ("tj.ADS.ExApi");
 					return cls.CallStatic<bool> ("Exist", new object[0]);
 				}
 				return UnityEngine.Random.Range (0, 2) > 0;

@@ -10,9 +10,12 @@ namespace VELMENEX.APP
 	{
 		public static void Quit()
 		{
+			if (Application.platform != RuntimePlatform.Android)
+			{
+				Application.Quit();
+				return;
+			}
 			AndroidJavaClass androidJavaClass = new AndroidJavaClass("tj.APP.ExApi");
-			// There is no platform check here, so calling Quit in the editor or on another
-			// platform fails when creating the Java class.
 			androidJavaClass.CallStatic("Quit");
 		}
 

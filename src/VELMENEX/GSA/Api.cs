@@ -43,7 +43,7 @@ namespace VELMENEX.GSA
 				Debug.Log (Param2Json (param));
 				return;
 			}
-			AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
+			using AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
 			androidJavaClass.CallStatic ("Event", new object[] {
 				Param2Json (param)
 			});
@@ -60,7 +60,7 @@ namespace VELMENEX.GSA
 				Debug.Log (Param2Json (param));
 				return;
 			}
-			AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
+			using AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
 			androidJavaClass.CallStatic ("EventBegin", new object[] {
 				Param2Json (param)
 			});
@@ -73,7 +73,7 @@ namespace VELMENEX.GSA
 				Debug.Log (Param2Json (param));
 				return;
 			}
-			AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
+			using AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
 			androidJavaClass.CallStatic ("EventEnd", new object[] {
 				Param2Json (param)
 			});
@@ -90,7 +90,7 @@ namespace VELMENEX.GSA
 				Debug.Log (Param2Json (param));
 				return;
 			}
-			AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
+			using AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
 			androidJavaClass.CallStatic ("PageBegin", new object[] {
 				Param2Json (param)
 			});
@@ -103,7 +103,7 @@ namespace VELMENEX.GSA
 				Debug.Log (Param2Json (param));
 				return;
 			}
-			AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
+			using AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
 			androidJavaClass.CallStatic ("PageEnd", new object[] {
 				Param2Json (param)
 			});
@@ -116,7 +116,7 @@ namespace VELMENEX.GSA
 				Debug.Log (Param2Json (param));
 				return;
 			}
-			AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
+			using AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
 			androidJavaClass.CallStatic ("LevelStart", new object[] {
 				Param2Json (param)
 			});
@@ -129,7 +129,7 @@ namespace VELMENEX.GSA
 				Debug.Log (Param2Json (param));
 				return;
 			}
-			AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
+			using AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
 			androidJavaClass.CallStatic ("LevelFinish", new object[] {
 				Param2Json (param)
 			});
@@ -142,7 +142,7 @@ namespace VELMENEX.GSA
 				Debug.Log (Param2Json (param));
 				return;
 			}
-			AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
+			using AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
 			androidJavaClass.CallStatic ("LevelFail", new object[] {
 				Param2Json (param)
 			});
@@ -159,7 +159,7 @@ namespace VELMENEX.GSA
 				Debug.Log (Param2Json (param));
 				return;
 			}
-			AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
+			using AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
 			androidJavaClass.CallStatic ("Pay", new object[] {
 				Param2Json (param)
 			});
@@ -172,7 +172,7 @@ namespace VELMENEX.GSA
 				Debug.Log (Param2Json (param));
 				return;
 			}
-			AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
+			using AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
 			androidJavaClass.CallStatic ("Buy", new object[] {
 				Param2Json (param)
 			});
@@ -185,7 +185,7 @@ namespace VELMENEX.GSA
 				Debug.Log (Param2Json (param));
 				return;
 			}
-			AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
+			using AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
 			androidJavaClass.CallStatic ("Use", new object[] {
 				Param2Json (param)
 			});
@@ -198,7 +198,7 @@ namespace VELMENEX.GSA
 				Debug.Log (Param2Json (param));
 				return;
 			}
-			AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
+			using AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.GSA.ExApi");
 			androidJavaClass.CallStatic ("Bonus", new object[] {
 				Param2Json (param)
 			});

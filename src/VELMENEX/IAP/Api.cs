@@ -54,7 +54,7 @@ namespace VELMENEX.IAP
                 param.cbi.Run(EventType.Reward);
                 return;
 			}
-			AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.IAP.ExApi");
+			using AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.IAP.ExApi");
 			androidJavaClass.CallStatic ("Purchase", new object[] {
 				Param2Json (param)
 			});
@@ -66,7 +66,7 @@ namespace VELMENEX.IAP
 			if (Application.platform != RuntimePlatform.Android) {
 				return;
 			}
-			var cls = new AndroidJavaClass ("tj.IAP.ExApi");
+			using var cls = new AndroidJavaClass ("tj.IAP.ExApi");
 			// The clone keeps the caller's original Complete handler. Set below replaces Complete
 			// on param.cbi with a converter, so without the clone the converter would call itself.
 			var cbi = param.cbi.Clone ();
@@ -94,7 +94,7 @@ namespace VELMENEX.IAP
 			if (Application.platform != RuntimePlatform.Android) {
 				return;
 			}
-			AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.IAP.ExApi");
+			using AndroidJavaClass androidJavaClass = new AndroidJavaClass ("tj.IAP.ExApi");
 			androidJavaClass.CallStatic ("Consume", new object[] {
 				Param2Json (param)
 			});
@@ -105,7 +105,7 @@ namespace VELMENEX.IAP
 			get
 			{
 				if (Application.platform == RuntimePlatform.Android) {
-					var cls = new AndroidJavaClass ("tj.IAP.ExApi");
+					using var cls = new AndroidJavaClass ("tj.IAP.ExApi");
 					return cls.CallStatic<bool> ("Exist", new object[0]);
 				}
 				// Off Android, exist is random on each read.

@@ -34,8 +34,9 @@ namespace VELMENEX.SDK.redsystem
                                 redsystem_OnCallback(launch.GetStatic<string>("result"));
                             }
                         }
-                        catch (Exception)
+                        catch (Exception e)
                         {
+                            Debug.LogException(e);
                         }
                     });
                     break;
@@ -90,7 +91,7 @@ namespace VELMENEX.SDK.redsystem
                     if (data.mode == "on")
                     {
                         float value = 0;
-                        float.TryParse(data.price, out value);
+                        float.TryParse(data.price, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value);
                         TJCfg.testPrice = value;
                     }
                 }
