@@ -53,8 +53,7 @@ public class CurrencyEffect : MonoBehaviour {
         var count = 0;
         if (_currencyType == CurrencyType.coin)
         {
-            // Coins get one icon per three coins, rounded down, so 2 coins spawn no icons and the
-            // balance text is never refreshed by this call.
+            // Coins get one icon per three coins, rounded down, so 2 coins spawn no icons.
             count = (int)(_coinCount / 3f);
         }
         else
@@ -65,6 +64,11 @@ public class CurrencyEffect : MonoBehaviour {
         if (count > 10)
         {
             count = 10;
+        }
+        // With no icons to wait for, the balance is shown at once.
+        if (count == 0)
+        {
+            SyncCoin();
         }
         int tempCount = 0;
         for (int i = 0; i < count; i++)
@@ -80,8 +84,7 @@ public class CurrencyEffect : MonoBehaviour {
                 {
                     Destroy(coin);
                 });
-                // Counted in arrival callbacks; with count 0 no callback runs, so SyncCoin is
-                // skipped.
+                // Counted in arrival callbacks; the last one shows the balance.
                 tempCount++;
                 if (tempCount == count)
                 {

@@ -16,8 +16,9 @@ public class EndPoint : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        // Reads attachedRigidbody without a null check, so a collider with no rigidbody throws
-        // here.
+        // Only colliders with a rigidbody can be a car.
+        if (other.attachedRigidbody == null)
+            return;
         Debug.Log("赛车触发器：" + other.attachedRigidbody.name);
         if (other.attachedRigidbody.name.Contains("CarParent") && !isGet)
         {

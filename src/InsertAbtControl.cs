@@ -93,9 +93,9 @@ public class InsertAbtControl : MonoBehaviour
             startLevel = 0;
         }
 
-        if (!int.TryParse(jsonData["interval"].ToString(),out interval))
+        if (!int.TryParse(jsonData["interval"].ToString(),out interval) || interval <= 0)
         {
-            // interval is used as a modulus in CheckAndShow, so a parsed 0 would throw there.
+            // interval is used as a modulus in CheckAndShow, so a value under 1 takes this fallback.
             interval = 4;
         }
 
@@ -109,23 +109,22 @@ public class InsertAbtControl : MonoBehaviour
     public void Start()
     {
         var time = DateTime.Now;
-        // Resets the daily counter when the day-of-month changes; the same day in a later month
-        // does not reset it.
-        if (time.Day != PlayerPrefs.GetInt("NewDay",0))
+        // Resets the daily counter when the date (yyyymmdd) changes.
+        var today = time.Year * 10000 + time.Month * 100 + time.Day;
+        if (today != PlayerPrefs.GetInt("NewDay",0))
         {
-            PlayerPrefs.SetInt("NewDay", System.DateTime.Now.Day);
+            PlayerPrefs.SetInt("NewDay", today);
             PlayerPrefs.SetInt("InsertAbtcount", 0);
         }
 
         // Offline, the defaults set in the fields stay in effect.
         if (Application.internetReachability == NetworkReachability.NotReachable)
             return;
-        // Catches only exceptions thrown while registering the callback; errors inside the
-        // callback are not caught here.
-        try
+        //等待获得运营数据,在获取完毕后回调
+        TJCfg.WaitForData(() =>
         {
-            //等待获得运营数据,在获取完毕后回调
-            TJCfg.WaitForData(() =>
+            // The data may arrive later, so parse failures are caught here, in the callback.
+            try
             {
                 OnlineString temp = TJCfg.GetOnlineParam<OnlineString>();
                 Debug.Log("temp.InsertAbt:" + temp.InsertAbt);
@@ -149,12 +148,12 @@ public class InsertAbtControl : MonoBehaviour
                 }
 
 
-            });
-        }
-        catch (Exception)
-        {
-            Debug.LogError("解析数据失败");
-        }
+            }
+            catch (Exception)
+            {
+                Debug.LogError("解析数据失败");
+            }
+        });
     }
 
     /// <summary>

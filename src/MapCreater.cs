@@ -336,8 +336,7 @@ public class MapCreater : MonoBehaviour {
                carpoints.Add(new Vector3(startPos.x + 7 * (i + 1), startPos.y,
                    startPos.z - ((isrightNum / 2 - 1) * 2 + 1)));
            }
-           // On levels 8 and up this saves the pre-shuffle position, so originPos differs from the
-           // grid slot the car actually uses.
+           // On levels 8 and up this is set again once the grid slots are shuffled below.
            carAiCopy.originPos = carAiCopy.transform.position;
            //设置ai等级
            if (GameData.Instance.currentLevelID <= 5)
@@ -382,6 +381,8 @@ public class MapCreater : MonoBehaviour {
             {
                 multiCars[i].position = tempOrder[i];
             }
+            aiCarList.ForEach(aiCar => aiCar.originPos = aiCar.transform.position);
+            car.originPos = car.transform.position;
         }
         // Collisions between objects on layer 13 are switched off for all cars from here on;
         // OnExit does not turn this back.
@@ -421,7 +422,7 @@ public class MapCreater : MonoBehaviour {
         car = carRoot.GetComponent<CarController>();
         
         float minDis = float.MaxValue;
-        int safePiontIndex = 0;
+        int safePiontIndex = -1;
         // Squared distance is enough for a nearest-point comparison and skips the square root.
         for (int i = 0; i < safePoints.Count; i++)
         {
@@ -441,9 +442,8 @@ public class MapCreater : MonoBehaviour {
             }
         }
 
-        // Index 0 doubles as "nothing found", so a match on safePoints[0] also falls back to the
-        // start position.
-        if (safePiontIndex == 0)
+        // -1 means no candidate was found, so the car falls back to the start position.
+        if (safePiontIndex == -1)
         {
             car.continuePos = car.originPos;
             carRoot.transform.position = car.originPos;
@@ -469,7 +469,7 @@ public class MapCreater : MonoBehaviour {
         car = carRoot.GetComponent<CarController>();
         
         float minDis = float.MaxValue;
-        int safePiontIndex = 0;
+        int safePiontIndex = -1;
         for (int i = 0; i < safePoints.Count; i++)
         {
             float dis = Vector3.SqrMagnitude(safePoints[i] - car.lastLeavePos);
@@ -486,7 +486,7 @@ public class MapCreater : MonoBehaviour {
             }
         }
 
-        if (safePiontIndex == 0)
+        if (safePiontIndex == -1)
         {
             
             car.continuePos = car.originPos;
@@ -565,7 +565,7 @@ public class MapCreater : MonoBehaviour {
         // Same respawn search as ContinueGame, applied to an AI car's own lastLeavePos and
         // originPos.
         float minDis = float.MaxValue;
-        int safePiontIndex = 0;
+        int safePiontIndex = -1;
         for (int i = 0; i < safePoints.Count; i++)
         {
             float dis = Vector3.SqrMagnitude(safePoints[i] - aiCar.lastLeavePos);
@@ -582,9 +582,8 @@ public class MapCreater : MonoBehaviour {
             }
         }
 
-        // Index 0 means either no candidate or the first safe point; both send the AI car back to
-        // its origin.
-        if (safePiontIndex == 0)
+        // -1 means no candidate was found, so the AI car goes back to its origin.
+        if (safePiontIndex == -1)
         {
             aiCar.continuePos = aiCar.originPos;
             aiCar.transform.position = aiCar.originPos;
@@ -1113,7 +1112,7 @@ public class MapCreater : MonoBehaviour {
                 continue;
 
             //跳过已经使用过的网格
-            if (meshFilters[i].mesh.name.Contains("Combined"))
+            if (meshFilters[i].sharedMesh.name.Contains("Combined"))
             {
                 continue;
             }

@@ -118,11 +118,10 @@ public class MrQianDao : MonoBehaviour {
             CurrencyEffect.PlayEffect(CurrencyEffect.CurrencyType.diamond, 100, qiandaoHadItems[qiandaoIndex].transform.position);
             SoundControl.Instance.PlaySound("GetAward");
             qiandaoUsableObjs[qiandaoIndex].gameObject.SetActive(false);
-            // qiandaoIndex is not advanced here. The next day is picked up from the saved string
-            // when QianDaoInit runs on the next Awake.
             qiandaodata[qiandaoIndex] = 1;
             qiandaoHadItems[qiandaoIndex].SetActive(true);
             SaveQiandaoData();
+            qiandaoIndex++;
 
             var mainPanel = (MainPanel)UIManager.Instance.GetPanel(PanelType.MainPanel);
             mainPanel.UpdateQianDaoUnlockTip(false);
@@ -150,12 +149,13 @@ public class MrQianDao : MonoBehaviour {
                 default:
                     {
                         Debug.Log("编辑器双倍签到奖励");
-                        GameData.Instance.coinNum += 2 * GetCoin(qiandaoIndex);
+                        GameData.Instance.diamondsNum += 2 * GetCoin(qiandaoIndex);
                         GameController.EventDispatcher.DispatchEvent("event_updatecoin", GameData.Instance.coinNum);
                         qiandaoUsableObjs[qiandaoIndex].gameObject.SetActive(false);
                         qiandaodata[qiandaoIndex] = 1;
                         qiandaoHadItems[qiandaoIndex].SetActive(true);
                         SaveQiandaoData();
+                        qiandaoIndex++;
                         var mainPanel = (MainPanel)UIManager.Instance.GetPanel(PanelType.MainPanel);
                         mainPanel.UpdateQianDaoUnlockTip(false);
                         break;
@@ -174,6 +174,7 @@ public class MrQianDao : MonoBehaviour {
                             qiandaodata[qiandaoIndex] = 1;
                             qiandaoHadItems[qiandaoIndex].SetActive(true);
                             SaveQiandaoData();
+                            qiandaoIndex++;
                             var mainPanel = (MainPanel)UIManager.Instance.GetPanel(PanelType.MainPanel);
                             mainPanel.UpdateQianDaoUnlockTip(false);
                             MrAdManager.Event("adsign", string.Empty,string.Empty);

@@ -126,11 +126,12 @@ public static class MyExtension {
     /// <param name="value">Value.</param>
     public static bool GetBool(float value=0.5f)
     {
-        // A new System.Random is created on every call. value is the probability of returning
-        // true, and values of 1 or more always return true.
-        var random = new System.Random();
+        // One shared System.Random, so calls in quick succession do not repeat a time seed. value
+        // is the probability of returning true, and values of 1 or more always return true.
         return GetBool(random, value);
     }
+
+    static readonly System.Random random = new System.Random();
 
     public static bool GetBool(this System.Random random, float value=0.5f)
     {

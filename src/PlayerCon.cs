@@ -61,7 +61,8 @@ public class PlayerCon : MonoBehaviour {
         left = false;
         right = false;
         // The light fades out over 1 second, back in over 1 second, and repeats by calling itself
-        // from the last callback.
+        // from the last callback; the loop of an earlier enable is killed first.
+        carLight.GetComponent<SpriteRenderer>().DOKill();
         LightSplash();
 
     }

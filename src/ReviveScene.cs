@@ -59,7 +59,7 @@ public class ReviveScene : SceneCtrl {
 	}
 
 	/// <summary>
-	/// Points the player by road type and the road's z rotation, truncated to an int, then moves it
+	/// Points the player by road type and the road's z rotation, rounded to an int, then moves it
 	/// to the road's revive point.
 	/// </summary>
 	void SetReviveRotation(){
@@ -69,30 +69,30 @@ public class ReviveScene : SceneCtrl {
 		if(road.type==RoadType.Long)
 			player.transform.rotation = Quaternion.Euler (pc.currentRoad.transform.rotation.eulerAngles); 
 		else if (road.type == RoadType.SmallCurve) {
-			// Only exact multiples of 90 match; any other angle keeps the current rotation.
-			if ((int)pc.currentRoad.transform.rotation.eulerAngles.z == 0) {
+			// Only multiples of 90 match; any other angle keeps the current rotation.
+			if (Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360 == 0) {
 					player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, -45));
-			} else if ((int)pc.currentRoad.transform.rotation.eulerAngles.z == 90) {
+			} else if (Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360 == 90) {
 					player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, 45));
-			} else if ((int)pc.currentRoad.transform.rotation.eulerAngles.z == 180) {
+			} else if (Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360 == 180) {
 					player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, -45));
-			} else if ((int)pc.currentRoad.transform.rotation.eulerAngles.z == 270) {
+			} else if (Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360 == 270) {
 					player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, 45));
 			}
 		} else if (road.type == RoadType.BigCurve) {
-			if ((int)pc.currentRoad.transform.rotation.eulerAngles.z == 0) {
+			if (Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360 == 0) {
 					player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, -45));
-			} else if ((int)pc.currentRoad.transform.rotation.eulerAngles.z == 90) {
+			} else if (Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360 == 90) {
 					player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, 45));
-			} else if ((int)pc.currentRoad.transform.rotation.eulerAngles.z == 180) {
+			} else if (Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360 == 180) {
 					player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, -45));
-			} else if ((int)pc.currentRoad.transform.rotation.eulerAngles.z == 270) {
+			} else if (Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360 == 270) {
 					player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, 45));
 			}
 		} else if (road.type == RoadType.Cross) {
-			if ((int)pc.currentRoad.transform.rotation.eulerAngles.z == 0) {
+			if (Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360 == 0) {
 					player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, 135));
-			} else if ((int)pc.currentRoad.transform.rotation.eulerAngles.z == 90) {
+			} else if (Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360 == 90) {
 					player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, -135));
 			}
 		} 
