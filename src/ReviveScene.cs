@@ -66,33 +66,34 @@ public class ReviveScene : SceneCtrl {
 		PlayerCon pc = player.GetComponent<PlayerCon> ();
 		GameObject revivePoint = pc.GetComponent<PlayerCon> ().currentRoad.GetComponent<Road> ().revivePoint;
 		Road road = pc.GetComponent<PlayerCon> ().currentRoad.GetComponent<Road> ();
+		int angle = Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360;
 		if(road.type==RoadType.Long)
 			player.transform.rotation = Quaternion.Euler (pc.currentRoad.transform.rotation.eulerAngles); 
 		else if (road.type == RoadType.SmallCurve) {
 			// Only multiples of 90 match; any other angle keeps the current rotation.
-			if (Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360 == 0) {
+			if (angle == 0) {
 					player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, -45));
-			} else if (Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360 == 90) {
+			} else if (angle == 90) {
 					player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, 45));
-			} else if (Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360 == 180) {
+			} else if (angle == 180) {
 					player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, -45));
-			} else if (Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360 == 270) {
+			} else if (angle == 270) {
 					player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, 45));
 			}
 		} else if (road.type == RoadType.BigCurve) {
-			if (Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360 == 0) {
+			if (angle == 0) {
 					player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, -45));
-			} else if (Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360 == 90) {
+			} else if (angle == 90) {
 					player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, 45));
-			} else if (Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360 == 180) {
+			} else if (angle == 180) {
 					player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, -45));
-			} else if (Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360 == 270) {
+			} else if (angle == 270) {
 					player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, 45));
 			}
 		} else if (road.type == RoadType.Cross) {
-			if (Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360 == 0) {
+			if (angle == 0) {
 					player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, 135));
-			} else if (Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360 == 90) {
+			} else if (angle == 90) {
 					player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, -135));
 			}
 		} 
