@@ -14,7 +14,7 @@ public class BackendTests
 	static Backend.Server Server { get { return BackendSetup.Server; } }
 
 	[Fact]
-	public void J23_StartupFetchAppliesTheConfigAndRunsTheWaiters ()
+	public void StartupFetchAppliesTheConfigAndRunsTheWaiters ()
 	{
 		var config = File.ReadAllText (Server.ConfigPath);
 		Cfg.shield = true;
@@ -40,7 +40,7 @@ public class BackendTests
 	}
 
 	[Fact]
-	public void J22_TheGamesStartupRecordReachesTheCollectorAndItsAnswerIsLogged ()
+	public void TheGamesStartupRecordReachesTheCollectorAndItsAnswerIsLogged ()
 	{
 		int seen = Server.Received.Count;
 		Game.Start ();

@@ -8,7 +8,7 @@ using Name = SceneManager.SceneName;
 public class GameTests
 {
 	[Fact]
-	public void J1_StartPlaysMusicOpensTitleAndItsButtonBeginsARun ()
+	public void StartPlaysMusicOpensTitleAndItsButtonBeginsARun ()
 	{
 		Game.Start ();
 		Assert.Contains ("unity_AfterSceneLoad", Host.Log);
@@ -23,7 +23,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void J2_RunPicksColoursBuildsTenPiecesAndCountsTenPointsASecond ()
+	public void RunPicksColoursBuildsTenPiecesAndCountsTenPointsASecond ()
 	{
 		Game.Play ();
 		var game = GameScene.instance;
@@ -41,7 +41,7 @@ public class GameTests
 public class GameTests2
 {
 	[Fact]
-	public void J3_HoldingTurnsTheCarAlongItsHeadingAndTheCameraFollowsAfterGameStart ()
+	public void HoldingTurnsTheCarAlongItsHeadingAndTheCameraFollowsAfterGameStart ()
 	{
 		Game.Play ();
 		var car = Game.Car.transform;
@@ -65,7 +65,7 @@ public class GameTests2
 	}
 
 	[Fact]
-	public void J4_LeavingAPieceJoinsANewOneAtTheEndAndRemovesTheOldTenSecondsLater ()
+	public void LeavingAPieceJoinsANewOneAtTheEndAndRemovesTheOldTenSecondsLater ()
 	{
 		Game.Play ();
 		var map = GameScene.instance.mapRoot.transform;
@@ -87,7 +87,7 @@ public class GameTests2
 	}
 
 	[Fact]
-	public void J5_ACoinDrivenOverIsSavedSoundsRisesFadesAndGoes ()
+	public void ACoinDrivenOverIsSavedSoundsRisesFadesAndGoes ()
 	{
 		Game.Play ();
 		var coin = GameScene.instance.mapRoot.transform.GetChild (0).GetComponent<Road> ().coinPoint;
@@ -105,7 +105,7 @@ public class GameTests2
 	}
 
 	[Fact]
-	public void J6_ASideWallEndsTheRunWithBoomThenRevive ()
+	public void ASideWallEndsTheRunWithBoomThenRevive ()
 	{
 		Game.Play ();
 		Game.Crash ();
@@ -123,7 +123,7 @@ public class GameTests2
 	}
 
 	[Fact]
-	public void J7_ReviveByAdPutsTheCarAtTheRevivePointAndRampsItsSpeed ()
+	public void ReviveByAdPutsTheCarAtTheRevivePointAndRampsItsSpeed ()
 	{
 		Game.Play ();
 		Game.Crash ();
@@ -149,7 +149,7 @@ public class GameTests2
 	}
 
 	[Fact]
-	public void J8_FinishShowsTheScoreKeepsTheBestAndAgainStartsANewRun ()
+	public void FinishShowsTheScoreKeepsTheBestAndAgainStartsANewRun ()
 	{
 		Game.Play ();
 		Host.Run (2);
@@ -187,7 +187,7 @@ public class GameTests2
 public class ScreenTests
 {
 	[Fact]
-	public void J9_ShopShowsSkinsBuysWithCoinsFromTheAdAndUsesAnOwnedSkin ()
+	public void ShopShowsSkinsBuysWithCoinsFromTheAdAndUsesAnOwnedSkin ()
 	{
 		Game.Finish ();
 		Game.Tap ("Shop");
@@ -225,7 +225,7 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public void J10_RateSavesCommentOpensTheRatingPageAndGivesCoinsLater ()
+	public void RateSavesCommentOpensTheRatingPageAndGivesCoinsLater ()
 	{
 		Game.Finish ();
 		Game.Tap ("Comment");
@@ -245,7 +245,7 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public void J11_RedeemOpensFromFinishAndCloses ()
+	public void RedeemOpensFromFinishAndCloses ()
 	{
 		Game.Finish ();
 		Game.Tap ("Redeem");
@@ -256,7 +256,7 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public void J13_ShowGameDataShowsItsValueAndFollowsChanges ()
+	public void ShowGameDataShowsItsValueAndFollowsChanges ()
 	{
 		Game.Start ();
 		var shown = Object.FindObjectOfType<TitleScene> ().GetComponentsInChildren<ShowGameData> ();
@@ -270,7 +270,7 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public void J16_StartLoadsTheShippedGameSettings ()
+	public void StartLoadsTheShippedGameSettings ()
 	{
 		Game.Start ();
 		Assert.IsType<GameSettings> (DataManager.mGameSettings);
