@@ -19,7 +19,7 @@ public class Boom : MonoBehaviour
     {
         // Only obj1's tween owns the lifetime: the whole effect is destroyed 0.2 seconds after its
         // 0.8 second scale ends, 1.0 seconds in all.
-        obj1.gameObject.transform.DOScale(new Vector3(3, 3, 3), 0.8f).OnComplete(() =>
+        obj1.transform.DOScale(new Vector3(3, 3, 3), 0.8f).OnComplete(() =>
         {
             Destroy(this.gameObject, 0.2f);
 

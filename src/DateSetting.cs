@@ -126,8 +126,8 @@ public static class DateSetting  {
 	/// <summary>
 	/// Setting Material.color affects every renderer that shares this material.
 	/// </summary>
-	public static void SetColorA(this Material matrial,float a){
-		Color c = new Color(matrial.color.r, matrial.color.g, matrial.color.b, a);
-		matrial.color = c;
+	public static void SetColorA(this Material material,float a){
+		Color c = new Color(material.color.r, material.color.g, material.color.b, a);
+		material.color = c;
 	}
 }

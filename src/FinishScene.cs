@@ -23,7 +23,7 @@ public class FinishScene : SceneCtrl {
 		CheckVoice ();
 		CheckHighScore ();
 		// The player is hidden and the camera is reset to the origin before the next run.
-		player.gameObject.SetActive (false);
+		player.SetActive (false);
 		player.GetComponent<PlayerCon> ().cameraMove = false;
 		Camera.main.gameObject.transform.position = new Vector3 (0, 0, -10); 
 		// Destroy is deferred, so childCount stays the same during the loop and every child is
@@ -64,7 +64,7 @@ public class FinishScene : SceneCtrl {
 	/// </summary>
 	public void Restart(){
 		AudioManager.PlaySound (2,false);
-		player.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, 0));
+		player.transform.rotation = Quaternion.identity;
 		player.SetActive (true);
 		player.GetComponent<PlayerCon> ().gameStart = true;
 		player.GetComponent<PlayerCon> ().igEnter = true;

@@ -15,7 +15,7 @@ public class GameCar : MonoBehaviour
     {
         // Starts at rest; Space moves the car toward -z and turns it, releasing moves it toward
         // +x.
-        tempSpeed = Vector3.right * 0;
+        tempSpeed = Vector3.zero;
         rotateOffset = 0f;
     }
 

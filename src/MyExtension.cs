@@ -45,46 +45,35 @@ public static class MyExtension {
     /// rounded to a whole number.
     /// </summary>
     public static string FormatNum(decimal coin, int fixNum) {
-        var formatNum = string.Empty;
         var fix = "f" + fixNum.ToString();
         if (coin >= 1000000000000000000000000000m) {
-            formatNum = (coin / 1000000000000000000000000000m).ToString(fix) + "ae";
-            return formatNum;
+            return (coin / 1000000000000000000000000000m).ToString(fix) + "ae";
         }
         if (coin >= 1000000000000000000000000m) {
-            formatNum = (coin / 1000000000000000000000000m).ToString(fix) + "ad";
-            return formatNum;
+            return (coin / 1000000000000000000000000m).ToString(fix) + "ad";
         }
         if (coin >= 1000000000000000000000m) {
-            formatNum = (coin / 1000000000000000000000m).ToString(fix) + "ac";
-            return formatNum;
+            return (coin / 1000000000000000000000m).ToString(fix) + "ac";
         }
         if (coin >= 1000000000000000000) {
-            formatNum = (coin / 1000000000000000000).ToString(fix) + "ab";
-            return formatNum;
+            return (coin / 1000000000000000000).ToString(fix) + "ab";
         }
         if (coin >= 1000000000000000) {
-            formatNum = (coin / 1000000000000000).ToString(fix) + "aa";
-            return formatNum;
+            return (coin / 1000000000000000).ToString(fix) + "aa";
         }
         if (coin >= 1000000000000) {
-            formatNum = (coin / 1000000000000).ToString(fix) + "t";
-            return formatNum;
+            return (coin / 1000000000000).ToString(fix) + "t";
         }
         if (coin >= 1000000000) {
-            formatNum = (coin / 1000000000).ToString(fix) + "b";
-            return formatNum;
+            return (coin / 1000000000).ToString(fix) + "b";
         }
         if (coin >= 1000000) {
-            formatNum = (coin / 1000000).ToString(fix) + "m";
-            return formatNum;
+            return (coin / 1000000).ToString(fix) + "m";
         }
         if (coin >= 1000) {
-            formatNum = (coin / 1000).ToString(fix) + "k";
-            return formatNum;
+            return (coin / 1000).ToString(fix) + "k";
         }
-        formatNum = coin.ToString("0");
-        return formatNum;
+        return coin.ToString("0");
     }
 
     public static string DistanceToString(float roadlength) {

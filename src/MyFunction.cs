@@ -15,7 +15,6 @@ public class MyFunction{
 		// Z is ignored, so only the XY plane counts.
 		direction.z = 0;
 		Vector3 _v = Vector3.right;
-		Vector3.Angle (direction, _v);
 		// Signed angle from +X in the range -180..180, positive when y >= 0.
 		if (direction.y >= 0)
 			return Vector3.Angle (direction, _v);
@@ -32,7 +31,6 @@ public class MyFunction{
 	public static float Angle360(Vector3 direction){
 		direction.z = 0;
 		Vector3 _v = Vector3.right;
-		Vector3.Angle (direction, _v);
 		// Angle from +X in the range 0..360, measured counterclockwise.
 		if (direction.y >= 0)
 			return Vector3.Angle (direction, _v);
@@ -76,9 +74,8 @@ public class MyFunction{
 		action ();	
 		watch.Stop ();
 		System.TimeSpan timespan = watch.Elapsed;
-		// This holds milliseconds, despite the name.
-		double hours = timespan.TotalMilliseconds;
-		UnityEngine.Debug.Log (hours);
+		double milliseconds = timespan.TotalMilliseconds;
+		UnityEngine.Debug.Log (milliseconds);
 	}
 
 }

@@ -42,11 +42,11 @@ public class PlayerCon : MonoBehaviour {
     {
         
         gameObject.GetComponent<SpriteRenderer>().sprite = SpriteManager.instance.LoadSprite(GameManager.instance.CurrentSkin);
-        shadow.gameObject.GetComponent<SpriteRenderer>().sprite = SpriteManager.instance.LoadSprite(GameManager.instance.CurrentSkin);
+        shadow.GetComponent<SpriteRenderer>().sprite = SpriteManager.instance.LoadSprite(GameManager.instance.CurrentSkin);
         // Skin 28 keeps its own headlight sprite; every other skin loads a matching light.
-        if (!(GameManager.instance.CurrentSkin == 28))
+        if (GameManager.instance.CurrentSkin != 28)
         {
-            carLight.gameObject.GetComponent<SpriteRenderer>().sprite = SpriteManager.instance.LoadLight(GameManager.instance.CurrentSkin);
+            carLight.GetComponent<SpriteRenderer>().sprite = SpriteManager.instance.LoadLight(GameManager.instance.CurrentSkin);
         }
 
 
@@ -220,9 +220,9 @@ public class PlayerCon : MonoBehaviour {
         // otherwise set the velocity again.
         gameStart = false;
         //把车子停止下来
-        rig.velocity=new Vector2(0, 0);
+        rig.velocity=Vector2.zero;
         //生成爆炸特效,把父类id设置为同一个，特效就在路的上一个
-        GameObject obj = Instantiate(boom, gameObject.transform.position, Quaternion.Euler(0, 0, 0),gameObject.transform.parent);
+        Instantiate(boom, gameObject.transform.position, Quaternion.identity,gameObject.transform.parent);
         //游戏结束将车子隐藏
         gameObject.SetActive(false);
     }

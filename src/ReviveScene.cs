@@ -64,8 +64,8 @@ public class ReviveScene : SceneCtrl {
 	/// </summary>
 	void SetReviveRotation(){
 		PlayerCon pc = player.GetComponent<PlayerCon> ();
-		GameObject revivePoint = pc.GetComponent<PlayerCon> ().currentRoad.GetComponent<Road> ().revivePoint;
-		Road road = pc.GetComponent<PlayerCon> ().currentRoad.GetComponent<Road> ();
+		GameObject revivePoint = pc.currentRoad.GetComponent<Road> ().revivePoint;
+		Road road = pc.currentRoad.GetComponent<Road> ();
 		int angle = Mathf.RoundToInt (pc.currentRoad.transform.rotation.eulerAngles.z) % 360;
 		if(road.type==RoadType.Long)
 			player.transform.rotation = Quaternion.Euler (pc.currentRoad.transform.rotation.eulerAngles); 

@@ -34,7 +34,7 @@ public class Road : MonoBehaviour {
             hole.GetComponent<SpriteRenderer>().color = GameScene.instance.bg;
             // Dividing by the road's y scale keeps the hole's size fixed on stretched straight
             // pieces. At y scale 4 the local y becomes 0.5.
-            hole.transform.localScale = new Vector3(2, 2/transform.localScale.y, 1); ;
+            hole.transform.localScale = new Vector3(2, 2/transform.localScale.y, 1);
         }
         if (type == RoadType.Cross)
         {
